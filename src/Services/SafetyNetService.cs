@@ -147,7 +147,7 @@ if (-not $match) {
 
         // The script checks for Administrator itself and throws if it is missing, so a
         // non-elevated run surfaces here as a failure.
-        var result = await _powerShell.ExecuteAsync(script, requiresAdmin: false);
+        var result = await _powerShell.ExecuteAsync(script, showWindow: false);
         if (!result.Success)
         {
             // Error is preferred, but when it is blank the output text becomes the exception
@@ -339,7 +339,7 @@ if (-not $match) {
             var escapedNativePath = nativePath.Replace("'", "''");
             var escapedFilePath = filePath.Replace("'", "''");
             var script = $"reg export '{escapedNativePath}' '{escapedFilePath}' /y | Out-Null\n'Backed up {escapedNativePath}'";
-            await _powerShell.ExecuteAsync(script, requiresAdmin: false);
+            await _powerShell.ExecuteAsync(script, showWindow: false);
         }
     }
 
