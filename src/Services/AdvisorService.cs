@@ -253,7 +253,7 @@ public sealed class AdvisorService
 
         // This only fires when a Performance tweak with this exact id exists and is not enabled.
         // If the tweak is absent, the rule is skipped.
-        if (performanceTweaks.Any(x => x.Id == "power-throttling" && x.IsEnabled != true))
+        if (performanceTweaks.Any(x => x.Id == "power-throttling-off" && x.IsEnabled != true))
             return "Start with Power Throttling Off, Network Throttling Disable, and FrameSync Ultra. Those give the cleanest responsiveness gains with straightforward rollback.";
 
         // Fewer than two enabled Privacy tweaks triggers this, including the case where there are

@@ -1,23 +1,72 @@
+using System.Collections.ObjectModel;
+using System.Windows;
 using NorteBex.Infrastructure;
+using NorteBex.Models;
 using NorteBex.Services;
 
 namespace NorteBex.ViewModels;
 
 /// <summary>
 /// State and commands of the main window. The licence tab is always open; every other tab and
-/// command stays locked until LicenseService reports a valid licence.
+/// command stays locked until LicenseService reports a valid licence. Each service is created once
+/// here and handed to the services that depend on it.
 /// </summary>
 public sealed class MainViewModel : ObservableObject
 {
     private readonly LicenseService _license = new();
+    private readonly PowerShellExecutionService _powerShell = new();
+    private readonly SafetyNetService _safetyNet;
+    private readonly TweakEngine _tweakEngine;
+    private readonly TweakStateService _tweakState;
+    private readonly SystemInspectionService _inspection;
+    private readonly StartupEntryService _startup = new();
+    private readonly AdvisorService _advisor = new();
+    private readonly AppConfigService _config = new();
 
     public MainViewModel()
     {
+        _safetyNet = new SafetyNetService(_powerShell);
+        _tweakEngine = new TweakEngine(_powerShell, _safetyNet);
+        _tweakState = new TweakStateService(_powerShell);
+        _inspection = new SystemInspectionService(_powerShell);
+
+        TweakPages = new TweakCatalogService().BuildCategories();
+        _selectedPage = TweakPages.FirstOrDefault();
+
         VerifyCommand = new AsyncRelayCommand(_ => VerifyAsync());
+        RefreshSnapshotCommand = Gated(_ => RefreshSnapshotAsync());
+        AskAdvisorCommand = Gated(_ => AskAdvisorAsync());
+        CreateRestorePointCommand = Gated(_ => CreateRestorePointAsync());
+        RefreshTweaksCommand = Gated(_ => RefreshTweaksAsync());
+        ApplyTweakCommand = Gated(p => ApplyTweakAsync((TweakDefinition)p!));
+        RevertTweakCommand = Gated(p => RevertTweakAsync((TweakDefinition)p!));
+        ApplyAllCommand = Gated(_ => ApplyAllAsync());
+        RevertAllCommand = Gated(_ => RevertAllAsync());
+        ReloadStartupCommand = Gated(_ => LoadStartupAsync());
+        ToggleStartupCommand = Gated(p => ToggleStartupAsync((AutoRunItem)p!));
+
         ApplyLicenseState(_license.Load());
     }
 
     public AsyncRelayCommand VerifyCommand { get; }
+    public AsyncRelayCommand RefreshSnapshotCommand { get; }
+    public AsyncRelayCommand AskAdvisorCommand { get; }
+    public AsyncRelayCommand CreateRestorePointCommand { get; }
+    public AsyncRelayCommand RefreshTweaksCommand { get; }
+    public AsyncRelayCommand ApplyTweakCommand { get; }
+    public AsyncRelayCommand RevertTweakCommand { get; }
+    public AsyncRelayCommand ApplyAllCommand { get; }
+    public AsyncRelayCommand RevertAllCommand { get; }
+    public AsyncRelayCommand ReloadStartupCommand { get; }
+    public AsyncRelayCommand ToggleStartupCommand { get; }
+
+    /// <summary>
+    /// The activity feed, newest first.
+    /// </summary>
+    public ObservableCollection<ActivityEntry> Activity { get; } = [];
+
+    public ObservableCollection<TweakCategory> TweakPages { get; }
+    public ObservableCollection<AutoRunItem> StartupEntries { get; } = [];
 
     public string HardwareId => _license.HardwareId;
 
@@ -42,6 +91,84 @@ public sealed class MainViewModel : ObservableObject
         private set => SetProperty(ref _isLicensed, value);
     }
 
+    private UiConfig _settings = new();
+    public UiConfig Settings
+    {
+        get => _settings;
+        private set => SetProperty(ref _settings, value);
+    }
+
+    private SystemSnapshot _snapshot = new();
+    public SystemSnapshot Snapshot
+    {
+        get => _snapshot;
+        private set => SetProperty(ref _snapshot, value);
+    }
+
+    private IReadOnlyList<AdvisorInsight> _insights = [];
+    public IReadOnlyList<AdvisorInsight> Insights
+    {
+        get => _insights;
+        private set => SetProperty(ref _insights, value);
+    }
+
+    private string _advisorQuestion = string.Empty;
+    public string AdvisorQuestion
+    {
+        get => _advisorQuestion;
+        set => SetProperty(ref _advisorQuestion, value);
+    }
+
+    private string _advisorTitle = string.Empty;
+    public string AdvisorTitle
+    {
+        get => _advisorTitle;
+        private set => SetProperty(ref _advisorTitle, value);
+    }
+
+    private string _advisorDetail = string.Empty;
+    public string AdvisorDetail
+    {
+        get => _advisorDetail;
+        private set => SetProperty(ref _advisorDetail, value);
+    }
+
+    /// <summary>
+    /// Selecting a page detects the state of its tweaks.
+    /// </summary>
+    private TweakCategory? _selectedPage;
+    public TweakCategory? SelectedPage
+    {
+        get => _selectedPage;
+        set
+        {
+            if (SetProperty(ref _selectedPage, value))
+            {
+                _ = RefreshTweaksCommand.ExecuteAsync(null);
+            }
+        }
+    }
+
+    /// <summary>
+    /// There is no separate hardware probe: the profile and telemetry come from the snapshot, and
+    /// everything else stays at "no reading".
+    /// </summary>
+    private HardwareProfile Profile => new()
+    {
+        PrimaryDisk = Snapshot.PrimaryDisk,
+        DiskType = Snapshot.StorageType,
+        HasSsd = Snapshot.HasSsd,
+        LogicalProcessors = Environment.ProcessorCount
+    };
+
+    private TelemetrySnapshot Telemetry => new()
+    {
+        CpuUsage = Snapshot.CpuUsage,
+        MemoryUsagePercent = Snapshot.MemoryUsage
+    };
+
+    private List<TweakDefinition> AllTweaks => TweakPages.SelectMany(page => page.Tweaks).ToList();
+
     private Task VerifyAsync()
     {
         ApplyLicenseState(_license.ValidateAndSave(LicenseKey));
@@ -52,5 +179,144 @@ public sealed class MainViewModel : ObservableObject
     {
         LicenseMessage = state.Message;
         IsLicensed = state.IsValid;
+        if (state.IsValid)
+        {
+            _ = LoadDashboardAsync();
+        }
     }
+
+    private async Task LoadDashboardAsync()
+    {
+        await Guarded(async () => Settings = await _config.LoadAsync());
+        await RefreshSnapshotCommand.ExecuteAsync(null);
+        await ReloadStartupCommand.ExecuteAsync(null);
+        await RefreshTweaksCommand.ExecuteAsync(null);
+    }
+
+    private async Task RefreshSnapshotAsync()
+    {
+        Snapshot = await _inspection.CaptureAsync();
+        Insights = _advisor.BuildInsights(Profile, Telemetry, AllTweaks);
+        Log($"Snapshot: {Snapshot.PrimaryDisk} ({Snapshot.StorageType}), CPU {Snapshot.CpuUsage:0.#}%, memory {Snapshot.MemoryUsage:0.#}%.");
+    }
+
+    private Task AskAdvisorAsync()
+    {
+        var (title, detail) = _advisor.AnswerQuestion(AdvisorQuestion, Profile, Telemetry, AllTweaks,
+            Settings.AiProvider, Settings.AiTone, Settings.AiBehavior, Settings.AiAggression, Settings.AiVerbosity);
+        AdvisorTitle = title;
+        AdvisorDetail = detail;
+        Log("Advisor: " + title);
+        return Task.CompletedTask;
+    }
+
+    private async Task CreateRestorePointAsync()
+    {
+        var result = await _safetyNet.CreateRestorePointAsync("NorteBex manual restore point");
+        Report("Restore point", result);
+    }
+
+    private async Task RefreshTweaksAsync()
+    {
+        if (SelectedPage is { } page)
+        {
+            await _tweakState.RefreshAsync(page.Tweaks);
+            Log($"{page.Title}: tweak states refreshed.");
+        }
+    }
+
+    private async Task ApplyTweakAsync(TweakDefinition tweak)
+    {
+        if (tweak.RequiresSsd && !Snapshot.HasSsd)
+        {
+            Log($"{tweak.Name} was not applied: it needs an SSD and none was detected.");
+            return;
+        }
+
+        if (tweak.RequiresConfirmation && !Confirm(tweak))
+        {
+            Log($"{tweak.Name} was not applied: not confirmed.");
+            return;
+        }
+
+        await ShowTweakResultAsync(tweak, await _tweakEngine.ApplyAsync(tweak));
+    }
+
+    private async Task RevertTweakAsync(TweakDefinition tweak)
+    {
+        await ShowTweakResultAsync(tweak, await _tweakEngine.RevertAsync(tweak));
+    }
+
+    private async Task ShowTweakResultAsync(TweakDefinition tweak, PowerShellResult result)
+    {
+        tweak.IsEnabled = await _tweakState.DetectAsync(tweak);
+        tweak.Status = !result.Success ? "Failed" : tweak.IsEnabled == true ? "Active" : "Inactive";
+        Report(tweak.Name, result);
+    }
+
+    private async Task ApplyAllAsync()
+    {
+        foreach (var tweak in AllTweaks.Where(x => x.IncludeInApplyAll))
+        {
+            await Guarded(() => ApplyTweakAsync(tweak));
+        }
+    }
+
+    private async Task RevertAllAsync()
+    {
+        foreach (var tweak in AllTweaks.Where(x => x.IsEnabled == true))
+        {
+            await Guarded(() => RevertTweakAsync(tweak));
+        }
+    }
+
+    private async Task LoadStartupAsync()
+    {
+        var entries = await _startup.LoadEntriesAsync();
+        StartupEntries.Clear();
+        foreach (var entry in entries)
+        {
+            StartupEntries.Add(entry);
+        }
+
+        Log($"Loaded {entries.Count} startup entries.");
+    }
+
+    private async Task ToggleStartupAsync(AutoRunItem item)
+    {
+        item.IsBusy = true;
+        var (_, message) = await _startup.ToggleAsync(item);
+        item.IsBusy = false;
+        Log($"{item.Name}: {message}");
+        await LoadStartupAsync();
+    }
+
+    private static bool Confirm(TweakDefinition tweak) =>
+        MessageBox.Show(tweak.ConfirmationMessage, tweak.Name, MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes;
+
+    private void Log(string message) => Activity.Insert(0, new ActivityEntry { Message = message });
+
+    private void Report(string name, PowerShellResult result) =>
+        Log(result.Success ? $"{name}: {result.Output}" : $"{name} failed: {result.Error}");
+
+    /// <summary>
+    /// Runs one step and writes any exception it throws to the feed, so a failing service never
+    /// takes the window down.
+    /// </summary>
+    private async Task Guarded(Func<Task> step)
+    {
+        try
+        {
+            await step();
+        }
+        catch (Exception ex)
+        {
+            Log("Error: " + ex.Message);
+        }
+    }
+
+    /// <summary>
+    /// Builds a command that refuses to run while the licence is not verified.
+    /// </summary>
+    private AsyncRelayCommand Gated(Func<object?, Task> execute) => new(p => Guarded(() => execute(p)), () => IsLicensed);
 }
