@@ -1,5 +1,8 @@
 using System.Collections.ObjectModel;
+using System.IO;
+using System.Net.Http;
 using System.Windows;
+using System.Windows.Media;
 using NorteBex.Infrastructure;
 using NorteBex.Models;
 using NorteBex.Services;
@@ -13,6 +16,9 @@ namespace NorteBex.ViewModels;
 /// </summary>
 public sealed class MainViewModel : ObservableObject
 {
+    private const string AssistantName = "NorteBex AI";
+    private static readonly HttpClient Http = new();
+
     private readonly LicenseService _license = new();
     private readonly PowerShellExecutionService _powerShell = new();
     private readonly SafetyNetService _safetyNet;
@@ -22,6 +28,7 @@ public sealed class MainViewModel : ObservableObject
     private readonly StartupEntryService _startup = new();
     private readonly AdvisorService _advisor = new();
     private readonly AppConfigService _config = new();
+    private readonly AiChatService _aiChat = new();
 
     public MainViewModel()
     {
@@ -32,6 +39,16 @@ public sealed class MainViewModel : ObservableObject
 
         TweakPages = new TweakCatalogService().BuildCategories();
         _selectedPage = TweakPages.FirstOrDefault();
+        var profiles = new ProfileCatalogService();
+        var resources = new ResourceCatalogService();
+        QuickOps = new UtilityCatalogService().BuildUtilities();
+        GameProfiles = profiles.BuildGameProfiles();
+        AppOptimizers = profiles.BuildAppOptimizers();
+        Fixes = resources.BuildFixActions();
+        Shortcuts = resources.BuildShortcutActions();
+        Automations = resources.BuildAutomationActions();
+        Downloads = resources.BuildDownloads();
+        Apps = new AppCatalogService().BuildApps();
 
         VerifyCommand = new AsyncRelayCommand(_ => VerifyAsync());
         RefreshSnapshotCommand = Gated(_ => RefreshSnapshotAsync());
@@ -44,6 +61,11 @@ public sealed class MainViewModel : ObservableObject
         RevertAllCommand = Gated(_ => RevertAllAsync());
         ReloadStartupCommand = Gated(_ => LoadStartupAsync());
         ToggleStartupCommand = Gated(p => ToggleStartupAsync((AutoRunItem)p!));
+        RunActionCommand = Gated(p => RunActionAsync((UtilityAction)p!));
+        InstallAppCommand = Gated(p => InstallAppAsync((AppInstallItem)p!));
+        DownloadCommand = Gated(p => DownloadAsync((DownloadPackage)p!));
+        SendChatCommand = Gated(_ => SendChatAsync());
+        SaveSettingsCommand = Gated(_ => SaveSettingsAsync());
 
         ApplyLicenseState(_license.Load());
     }
@@ -59,6 +81,11 @@ public sealed class MainViewModel : ObservableObject
     public AsyncRelayCommand RevertAllCommand { get; }
     public AsyncRelayCommand ReloadStartupCommand { get; }
     public AsyncRelayCommand ToggleStartupCommand { get; }
+    public AsyncRelayCommand RunActionCommand { get; }
+    public AsyncRelayCommand InstallAppCommand { get; }
+    public AsyncRelayCommand DownloadCommand { get; }
+    public AsyncRelayCommand SendChatCommand { get; }
+    public AsyncRelayCommand SaveSettingsCommand { get; }
 
     /// <summary>
     /// The activity feed, newest first.
@@ -67,6 +94,27 @@ public sealed class MainViewModel : ObservableObject
 
     public ObservableCollection<TweakCategory> TweakPages { get; }
     public ObservableCollection<AutoRunItem> StartupEntries { get; } = [];
+    public ObservableCollection<UtilityAction> QuickOps { get; }
+    public ObservableCollection<UtilityAction> GameProfiles { get; }
+    public ObservableCollection<UtilityAction> AppOptimizers { get; }
+    public ObservableCollection<UtilityAction> Fixes { get; }
+    public ObservableCollection<UtilityAction> Shortcuts { get; }
+    public ObservableCollection<UtilityAction> Automations { get; }
+    public ObservableCollection<AppInstallItem> Apps { get; }
+    public ObservableCollection<DownloadPackage> Downloads { get; }
+
+    /// <summary>
+    /// The chat, newest first: AiChatService.BuildHistory reverses it to get the latest messages in
+    /// order.
+    /// </summary>
+    public ObservableCollection<ChatMessage> ChatMessages { get; } = [];
+
+    private string _chatInput = string.Empty;
+    public string ChatInput
+    {
+        get => _chatInput;
+        set => SetProperty(ref _chatInput, value);
+    }
 
     public string HardwareId => _license.HardwareId;
 
@@ -290,6 +338,95 @@ public sealed class MainViewModel : ObservableObject
         Log($"{item.Name}: {message}");
         await LoadStartupAsync();
     }
+
+    /// <summary>
+    /// A failed restore point throws, which stops the action before its script runs.
+    /// </summary>
+    private async Task RunActionAsync(UtilityAction action)
+    {
+        if (action.CreateRestorePoint)
+        {
+            await _safetyNet.EnsureRestorePointAsync();
+        }
+
+        Report(action.Name, await _powerShell.ExecuteAsync(action.Script, action.ShowConsole));
+    }
+
+    private async Task InstallAppAsync(AppInstallItem app)
+    {
+        app.IsBusy = true;
+        app.Status = "Installing...";
+        // Stop turns a missing winget into a failure, and the exit line hands on winget's own code.
+        var result = await _powerShell.ExecuteAsync(
+            $"$ErrorActionPreference = 'Stop'\nwinget install --id '{app.WingetId}' --exact --silent --accept-package-agreements --accept-source-agreements\nexit $LASTEXITCODE");
+        app.Status = result.Success ? "Installed" : "Failed";
+        app.IsBusy = false;
+        Report(app.Name, result);
+    }
+
+    private async Task DownloadAsync(DownloadPackage package)
+    {
+        using var response = await Http.GetAsync(package.Url, HttpCompletionOption.ResponseHeadersRead);
+        if (!response.IsSuccessStatusCode)
+        {
+            Log($"{package.Name} download failed: HTTP {(int)response.StatusCode} {response.ReasonPhrase}");
+            return;
+        }
+
+        var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Downloads");
+        Directory.CreateDirectory(folder);
+        var path = Path.Combine(folder, package.FileName);
+        await using (var file = File.Create(path))
+        {
+            await response.Content.CopyToAsync(file);
+        }
+
+        Log($"{package.Name} saved to {path}");
+    }
+
+    private async Task SendChatAsync()
+    {
+        if (string.IsNullOrWhiteSpace(ChatInput))
+        {
+            return;
+        }
+
+        var prompt = ChatInput;
+        ChatInput = string.Empty;
+        var context = $"PC: {Profile.PrimaryDisk} ({Profile.DiskType}, SSD: {Profile.HasSsd}), {Profile.LogicalProcessors} logical processors. " +
+                      $"Load: CPU {Telemetry.CpuUsage:0.#}%, memory {Telemetry.MemoryUsagePercent:0.#}%. Enabled tweaks: {AllTweaks.Count(x => x.IsEnabled == true)}.";
+        string answer;
+        var status = "Answered";
+        try
+        {
+            answer = await _aiChat.AskAsync(Settings.AiProvider, AssistantName, prompt, context, ChatMessages, Settings.OpenAiApiKey);
+        }
+        catch (Exception ex) when (ex is HttpRequestException or TaskCanceledException)
+        {
+            answer = "The request failed: " + ex.Message;
+            status = "Failed";
+        }
+
+        ChatMessages.Insert(0, Chat("You", "User", prompt, "Sent", Brushes.SteelBlue));
+        ChatMessages.Insert(0, Chat(AssistantName, "Assistant", answer, status, Brushes.SeaGreen));
+        Log($"{AssistantName}: {status.ToLowerInvariant()}.");
+    }
+
+    private async Task SaveSettingsAsync()
+    {
+        await _config.SaveAsync(Settings);
+        Log("Settings saved.");
+    }
+
+    private static ChatMessage Chat(string author, string role, string body, string status, Brush accent) => new()
+    {
+        Author = author,
+        Role = role,
+        Body = body,
+        Timestamp = DateTime.Now.ToString("HH:mm"),
+        AccentBrush = accent,
+        Status = status
+    };
 
     private static bool Confirm(TweakDefinition tweak) =>
         MessageBox.Show(tweak.ConfirmationMessage, tweak.Name, MessageBoxButton.YesNo, MessageBoxImage.Warning) == MessageBoxResult.Yes;

@@ -82,6 +82,12 @@ public class LicenseTests
         Assert.False(viewModel.IsLicensed);
         Assert.Equal("Key signature failed verification.", viewModel.LicenseMessage);
         Assert.False(File.Exists(LicensePath));
+
+        // A locked command refuses even when called directly.
+        Assert.False(viewModel.AskAdvisorCommand.CanExecute(null));
+        await viewModel.AskAdvisorCommand.ExecuteAsync(null);
+        Assert.Equal(string.Empty, viewModel.AdvisorTitle);
+        Assert.Empty(viewModel.Activity);
     }
 
     /// <summary>

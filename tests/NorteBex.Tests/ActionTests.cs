@@ -1,0 +1,34 @@
+using NorteBex.Services;
+
+namespace NorteBex.Tests;
+
+/// <summary>
+/// Catalogue actions run through PowerShellExecutionService as the Run button runs them, under the
+/// PowerShell stand-in. Only actions that touch nothing outside the stand-in's scratch folder run.
+/// </summary>
+public class ActionTests
+{
+    private readonly PowerShellExecutionService _powerShell = new();
+
+    [Fact]
+    public async Task Action_that_throws_comes_back_failed_with_its_error()
+    {
+        var action = new UtilityCatalogService().BuildUtilities().Single(x => x.Id == "autoruns-launch");
+
+        var result = await _powerShell.ExecuteAsync(action.Script, action.ShowConsole);
+
+        Assert.False(result.Success);
+        Assert.Contains("Autoruns64.exe not found.", result.Error);
+    }
+
+    [Fact]
+    public async Task Action_that_succeeds_comes_back_with_its_output()
+    {
+        var action = new ResourceCatalogService().BuildAutomationActions().Single(x => x.Id == "automation-driver-reinstall");
+
+        var result = await _powerShell.ExecuteAsync(action.Script, action.ShowConsole);
+
+        Assert.True(result.Success, result.Error);
+        Assert.Equal("Driver reinstall script not found in the Vortex pack.", result.Output);
+    }
+}
