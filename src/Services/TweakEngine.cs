@@ -48,6 +48,10 @@ public sealed class TweakEngine
 
         await _safetyNet.BackupRegistryTargetsAsync(tweak);
         var result = await _powerShell.ExecuteAsync(WrapScript(tweak.ApplyScript));
+        // Every apply that gets past the guard is logged, including ones that failed the network
+        // check. That log receives the raw script result, not the failed result returned to the
+        // caller.
+        await _safetyNet.LogActionAsync(tweak, "apply", result);
         // The network check only runs after a successful apply. If the check fails, the apply
         // output is kept but the result is reported as failed with the check's error.
         if (result.Success && IsNetworkTouchingTweak(tweak))
@@ -64,10 +68,6 @@ public sealed class TweakEngine
             }
         }
 
-        // Every apply that gets past the guard is logged, including ones that failed the network
-        // check. That log receives the raw script result, not the failed result returned to the
-        // caller.
-        await _safetyNet.LogActionAsync(tweak, "apply", result);
         return result;
     }
 

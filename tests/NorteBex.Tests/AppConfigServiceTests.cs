@@ -10,6 +10,7 @@ public class AppConfigServiceTests
 {
     public AppConfigServiceTests()
     {
+        Directory.CreateDirectory(TestEnvironment.AppFolder);
         File.Delete(Path.Combine(TestEnvironment.AppFolder, "config.json"));
     }
 

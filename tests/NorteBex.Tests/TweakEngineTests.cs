@@ -47,6 +47,22 @@ public class TweakEngineTests
     }
 
     [Fact]
+    public async Task Network_tweak_that_fails_the_network_check_keeps_its_output_but_fails()
+    {
+        // This machine offers no Windows network adapter, so the check after the apply fails.
+        var tweak = Tweak("'network applied'", page: "Network");
+
+        var result = await _engine.ApplyAsync(tweak);
+
+        Assert.False(result.Success);
+        Assert.Equal("network applied", result.Output);
+        Assert.NotEmpty(result.Error);
+        var entry = Assert.Single(LogEntries(tweak.Id));
+        Assert.Equal("network applied", entry.GetProperty("Output").GetString());
+        Assert.Equal(string.Empty, entry.GetProperty("Error").GetString());
+    }
+
+    [Fact]
     public async Task Revert_that_throws_comes_back_failed_with_the_message()
     {
         var tweak = Tweak("'unused'", revertScript: "throw 'revert broke'");
@@ -69,11 +85,11 @@ public class TweakEngineTests
         Assert.Empty(LogEntries(tweak.Id));
     }
 
-    private static TweakDefinition Tweak(string applyScript, string revertScript = "'reverted'") => new()
+    private static TweakDefinition Tweak(string applyScript, string revertScript = "'reverted'", string page = "Performance") => new()
     {
         Id = "test-" + Guid.NewGuid().ToString("N"),
         Name = "Test Tweak",
-        Page = "Performance",
+        Page = page,
         Category = "Test",
         Description = "A tweak made by the tests.",
         ApplyScript = applyScript,
