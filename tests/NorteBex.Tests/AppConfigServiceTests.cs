@@ -10,7 +10,6 @@ public class AppConfigServiceTests
 {
     public AppConfigServiceTests()
     {
-        Directory.CreateDirectory(TestEnvironment.AppFolder);
         File.Delete(Path.Combine(TestEnvironment.AppFolder, "config.json"));
     }
 

@@ -15,7 +15,6 @@ public class LicenseTests
 
     public LicenseTests()
     {
-        Directory.CreateDirectory(TestEnvironment.AppFolder);
         File.Delete(LicensePath);
     }
 

@@ -4,7 +4,8 @@ namespace NorteBex.Tests;
 
 /// <summary>
 /// Points local app data (XDG_DATA_HOME on Linux) at a fresh temporary folder before any service is
-/// built, so that nothing is written into the real home.
+/// built, so that nothing is written into the real home. The app's own folder is made up front, so
+/// tests may clear its files before any service has created it.
 /// </summary>
 internal static class TestEnvironment
 {
@@ -15,7 +16,7 @@ internal static class TestEnvironment
     [ModuleInitializer]
     internal static void Initialize()
     {
-        Directory.CreateDirectory(DataHome);
+        Directory.CreateDirectory(AppFolder);
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataHome);
     }
 }
