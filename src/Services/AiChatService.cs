@@ -9,7 +9,8 @@ using NorteBex.Models;
 namespace NorteBex.Services;
 
 /// <summary>
-/// Stateless relay and provider calls; AskAsync tries the relay, then OpenAI, then built-in advice.
+/// Stateless relay and provider calls; AskAsync tries the chosen Claude, Gemini or Ollama provider,
+/// then the relay, then OpenAI, then built-in advice.
 /// </summary>
 public sealed class AiChatService
 {
@@ -23,7 +24,8 @@ public sealed class AiChatService
     };
 
     /// <summary>
-    /// The provider argument is not read here. The chain always starts with the relay.
+    /// A provider of Claude, Gemini or Ollama (any case) is asked first; when it gives no usable
+    /// answer, and for ChatGPT or any other value, the chain starts with the relay.
     /// </summary>
     public async Task<string> AskAsync(
         string provider,
@@ -34,6 +36,18 @@ public sealed class AiChatService
         string? configuredApiKey = null,
         CancellationToken cancellationToken = default)
     {
+        var chosenProviderAnswer = provider.ToLowerInvariant() switch
+        {
+            "claude" => await AskAnthropicAsync(prompt, systemContext, history, cancellationToken),
+            "gemini" => await AskGeminiAsync(prompt, systemContext, history, cancellationToken),
+            "ollama" => await AskOllamaAsync(prompt, systemContext, history, cancellationToken),
+            _ => null
+        };
+        if (IsUsableProviderAnswer(chosenProviderAnswer))
+        {
+            return chosenProviderAnswer;
+        }
+
         var vortexProxyAnswer = await AskVortexProxyAsync(prompt, systemContext, history, cancellationToken);
         // A relay error comes back as a "ChatGPT connection failed:" string rather than an
         // exception. This check is what turns it into a move to the next source instead of an

@@ -29,6 +29,7 @@ public sealed class AiChatServiceTests : IDisposable
         Environment.SetEnvironmentVariable("VORTEX_AI_PROXY_URL", _url);
         Environment.SetEnvironmentVariable("VORTEX_OPENAI_API_KEY", null);
         Environment.SetEnvironmentVariable("OPENAI_API_KEY", null);
+        Environment.SetEnvironmentVariable("ANTHROPIC_API_KEY", null);
     }
 
     public void Dispose()
@@ -63,12 +64,40 @@ public sealed class AiChatServiceTests : IDisposable
         Assert.Contains("Run Network Safety Check first, then Network Optimizer", answer);
     }
 
-    /// <summary>
-    /// Answers the next request with the given status and body, and returns the request body.
-    /// </summary>
-    private async Task<string> AnswerOnce(int status, string body)
+    [Fact]
+    public async Task Ollama_provider_answers_before_the_relay()
     {
-        var context = await _listener.GetContextAsync();
+        using var ollama = new HttpListener();
+        ollama.Prefixes.Add("http://localhost:11434/");
+        ollama.Start();
+        var ollamaRequest = AnswerOnce(200, """{"message":{"content":"Ollama says hi"}}""", ollama);
+        var relayRequest = _listener.GetContextAsync();
+
+        var answer = await new AiChatService().AskAsync("ollama", "NorteBex AI", "How do I lower my ping?", "PC context", []);
+
+        Assert.Equal("Ollama says hi", answer);
+        Assert.Equal("How do I lower my ping?", JsonNode.Parse(await ollamaRequest)!["messages"]![1]!["content"]!.GetValue<string>());
+        Assert.False(relayRequest.IsCompleted);
+    }
+
+    [Fact]
+    public async Task Claude_provider_without_a_key_goes_on_to_the_relay()
+    {
+        var relay = AnswerOnce(200, """{"answer":"Relay says hi"}""");
+
+        var answer = await new AiChatService().AskAsync("Claude", "NorteBex AI", "How do I lower my ping?", "PC context", []);
+        await relay;
+
+        Assert.Equal("Relay says hi", answer);
+    }
+
+    /// <summary>
+    /// Answers the next request to the relay, or to the given listener, with the given status and
+    /// body, and returns the request body.
+    /// </summary>
+    private async Task<string> AnswerOnce(int status, string body, HttpListener? listener = null)
+    {
+        var context = await (listener ?? _listener).GetContextAsync();
         using var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8);
         var request = await reader.ReadToEndAsync();
         context.Response.StatusCode = status;
