@@ -434,7 +434,7 @@ public sealed class MainViewModel : ObservableObject
     private void Log(string message) => Activity.Insert(0, new ActivityEntry { Message = message });
 
     private void Report(string name, PowerShellResult result) =>
-        Log(result.Success ? $"{name}: {result.Output}" : $"{name} failed: {result.Error}");
+        Log(result.Success ? $"{name}: {result.Output}" : $"{name} failed: {(string.IsNullOrWhiteSpace(result.Error) ? result.Output : result.Error)}");
 
     /// <summary>
     /// Runs one step and writes any exception it throws to the feed, so a failing service never
