@@ -108,12 +108,11 @@ public sealed class StartupEntryService
                     return (false, "Startup value was not found.");
                 }
 
-                // The backup is stored in memory before the value is deleted, but it is only
-                // written to disk after the delete. If the save then fails, the value is gone and
-                // has no record on disk.
+                // The backup is written to disk before the value is deleted, so a failed save
+                // leaves the value in place.
                 backups[item.Id] = CreateBackup(item, command);
-                runKey.DeleteValue(item.RegistryName, throwOnMissingValue: false);
                 SaveBackups(backups);
+                runKey.DeleteValue(item.RegistryName, throwOnMissingValue: false);
 
                 // Only there to keep the method async; the registry calls themselves run
                 // synchronously.
@@ -137,11 +136,11 @@ public sealed class StartupEntryService
                 File.Delete(disabledPath);
             }
 
-            File.Move(item.FilePath, disabledPath);
             // The folder record saves item.Command (the original file path) plus where the file
-            // was moved, and the enable step needs both.
+            // is moved, and the enable step needs both. It is written before the move.
             backups[item.Id] = CreateBackup(item, item.Command, disabledPath);
             SaveBackups(backups);
+            File.Move(item.FilePath, disabledPath);
             return (true, "Startup folder item disabled.");
         }
         catch (Exception ex)

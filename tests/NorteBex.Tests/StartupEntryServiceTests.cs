@@ -32,6 +32,28 @@ public class StartupEntryServiceTests
     }
 
     [Fact]
+    public async Task Disable_whose_backup_cannot_be_saved_leaves_the_item_in_place()
+    {
+        var file = Path.Combine(Directory.CreateTempSubdirectory("nortebex-startup-").FullName, "Unsaved.lnk");
+        File.WriteAllText(file, "shortcut");
+        // A folder where the backup file goes makes the save fail.
+        var backupFile = Path.Combine(TestEnvironment.AppFolder, "startup_backups.json");
+        File.Delete(backupFile);
+        Directory.CreateDirectory(backupFile);
+        try
+        {
+            var (success, _) = await new StartupEntryService().ToggleAsync(FolderItem("folder-test-unsaved.lnk", file, isEnabled: true));
+
+            Assert.False(success);
+            Assert.Equal("shortcut", File.ReadAllText(file));
+        }
+        finally
+        {
+            Directory.Delete(backupFile);
+        }
+    }
+
+    [Fact]
     public async Task Enabling_an_item_without_a_backup_record_is_refused()
     {
         var item = FolderItem("folder-test-never-disabled", "/nonexistent/Never.lnk", isEnabled: false);
