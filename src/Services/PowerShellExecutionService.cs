@@ -42,7 +42,9 @@ public sealed class PowerShellExecutionService
         {
             using var process = new Process { StartInfo = startInfo, EnableRaisingEvents = true };
             process.Start();
-            
+            // A cancelled run stops the shell and its children instead of leaving them running.
+            using var killOnCancel = cancellationToken.Register(() => process.Kill(entireProcessTree: true));
+
             // Both streams are read before the exit wait, so a full pipe buffer cannot block the
             // child process.
             var outputTask = process.StandardOutput.ReadToEndAsync(cancellationToken);

@@ -31,4 +31,24 @@ public class ActionTests
         Assert.True(result.Success, result.Error);
         Assert.Equal("Driver reinstall script not found in the Vortex pack.", result.Output);
     }
+
+    [Fact]
+    public async Task Cancelled_script_is_stopped()
+    {
+        var folder = Directory.CreateDirectory(Path.Combine(TestEnvironment.DataHome, "cancel-test")).FullName;
+        var started = Path.Combine(folder, "started");
+        var finished = Path.Combine(folder, "finished");
+        using var cancel = new CancellationTokenSource();
+
+        var run = _powerShell.ExecuteAsync($"Set-Content '{started}' 1\nStart-Sleep -Seconds 3\nSet-Content '{finished}' 1", false, cancel.Token);
+        while (!File.Exists(started) && !run.IsCompleted)
+        {
+            await Task.Delay(100);
+        }
+
+        cancel.Cancel();
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => run);
+        await Task.Delay(TimeSpan.FromSeconds(4));
+        Assert.False(File.Exists(finished));
+    }
 }
