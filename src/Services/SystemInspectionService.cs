@@ -50,6 +50,13 @@ $hags = Get-ItemProperty -Path "HKLM:\SYSTEM\CurrentControlSet\Control\GraphicsD
             return new SystemSnapshot();
         }
 
-        return JsonSerializer.Deserialize<SystemSnapshot>(result.Output) ?? new SystemSnapshot();
+        try
+        {
+            return JsonSerializer.Deserialize<SystemSnapshot>(result.Output) ?? new SystemSnapshot();
+        }
+        catch (JsonException)
+        {
+            return new SystemSnapshot();
+        }
     }
 }
