@@ -52,9 +52,9 @@ public sealed class TweakCatalogService
     {
         tweaks.Add(RegistryDword("Performance", "Kernel & Thread", "win32-priority-separation", "Win32 Priority Separation", "HKLM:\\SYSTEM\\CurrentControlSet\\Control\\PriorityControl", "Win32PrioritySeparation", 38, 2, "+1.8%", "High", "Sets the foreground scheduling sweet spot to 0x26."));
         tweaks.Add(RegistryDword("Performance", "Kernel & Thread", "system-responsiveness", "System Responsiveness Zero", "HKLM:\\SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Multimedia\\SystemProfile", "SystemResponsiveness", 0, 20, "+1.4%", "High", "Pushes multimedia scheduling toward the active app."));
-        // A value of -1 is written as 4294967295 by ToUnsignedLiteral; revert restores 10.
+        // A value of -1 is written as 0xFFFFFFFF by ToUnsignedLiteral; revert restores 10.
         tweaks.Add(RegistryDword("Performance", "Kernel & Thread", "network-throttling-index", "Network Throttling Index Off", "HKLM:\\SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Multimedia\\SystemProfile", "NetworkThrottlingIndex", -1, 10, "+2.1%", "Extreme", "Removes the legacy multimedia network cap."));
-        // As with the value above, -1 is written as 4294967295; revert restores 3670016.
+        // As with the value above, -1 is written as 0xFFFFFFFF; revert restores 3670016.
         tweaks.Add(RegistryDword("Performance", "Kernel & Thread", "svchost-split-threshold", "SvcHost Split Threshold Max", "HKLM:\\SYSTEM\\CurrentControlSet\\Control", "SvcHostSplitThresholdInKB", -1, 3670016, "+1.1%", "High", "Keeps service hosting split behavior biased toward fewer process fragments."));
         tweaks.Add(ServiceStartup("Performance", "Process Lowering", "sysmain-off", "SysMain Off", "SysMain", "Disabled", "Automatic", "+1.4%", "High", "Disables SysMain to reduce caching churn."));
         tweaks.Add(ServiceStartup("Performance", "Process Lowering", "wersvc-off", "Windows Error Reporting Off", "WerSvc", "Disabled", "Manual", "+1.0%", "Medium", "Stops background error reporting service wakeups."));
@@ -942,12 +942,12 @@ if ("{{path}}" -like "HKCU:*") {
     private static string NormalizeStartupType(string value) => value == "AutomaticDelayedStart" ? "Automatic" : value;
 
     /// <summary>
-    /// Formats a negative int as its unsigned 32-bit two's-complement value, so the DWORD written
-    /// and checked is the full 32-bit pattern rather than a signed literal. For example, -1 becomes
-    /// 4294967295 (0xFFFFFFFF), which is what NetworkThrottlingIndex and SvcHostSplitThresholdInKB
-    /// receive. Non-negative values are printed unchanged.
+    /// Formats a negative int as its 32-bit hex pattern, so the DWORD written and checked is the
+    /// full 32-bit pattern. For example, -1 becomes 0xFFFFFFFF, which is what NetworkThrottlingIndex
+    /// and SvcHostSplitThresholdInKB receive; PowerShell reads that literal as the same Int32 that
+    /// the registry read-back gives. Non-negative values are printed unchanged.
     /// </summary>
-    private static string ToUnsignedLiteral(int value) => value < 0 ? unchecked((uint)value).ToString() : value.ToString();
+    private static string ToUnsignedLiteral(int value) => value < 0 ? $"0x{unchecked((uint)value):X8}" : value.ToString();
 
     /// <summary>
     /// This uses a params collection, so callers can list tweaks inline. The items are added in
