@@ -867,7 +867,7 @@ if ("{{path}}" -like "HKCU:*") {
             Description = description,
             SafetyNote = "Service startup type is backed up before changes are applied.",
             BackupRegistryPaths = [$"HKLM:\\SYSTEM\\CurrentControlSet\\Services\\{serviceName}"],
-            ApplyScript = $"$svc = Get-CimInstance Win32_Service -Filter \"Name='{serviceName}'\" -ErrorAction SilentlyContinue{Environment.NewLine}" +
+            ApplyScript = $"$svc = Get-CimInstance Win32_BaseService -Filter \"Name='{serviceName}'\" -ErrorAction SilentlyContinue{Environment.NewLine}" +
                           $"if (-not $svc) {{{Environment.NewLine}" +
                           $"  \"{serviceName} not present on this system.\"{Environment.NewLine}" +
                           $"  return{Environment.NewLine}" +
@@ -875,7 +875,7 @@ if ("{{path}}" -like "HKCU:*") {
                           $"Stop-Service \"{serviceName}\" -ErrorAction SilentlyContinue{Environment.NewLine}" +
                           $"Set-Service \"{serviceName}\" -StartupType {disabledType}{Environment.NewLine}" +
                           $"\"{name} enabled.\"",
-            RevertScript = $"$svc = Get-CimInstance Win32_Service -Filter \"Name='{serviceName}'\" -ErrorAction SilentlyContinue{Environment.NewLine}" +
+            RevertScript = $"$svc = Get-CimInstance Win32_BaseService -Filter \"Name='{serviceName}'\" -ErrorAction SilentlyContinue{Environment.NewLine}" +
                            $"if (-not $svc) {{{Environment.NewLine}" +
                            $"  \"{serviceName} not present on this system.\"{Environment.NewLine}" +
                            $"  return{Environment.NewLine}" +
@@ -885,7 +885,7 @@ if ("{{path}}" -like "HKCU:*") {
                            $"  Start-Service \"{serviceName}\" -ErrorAction SilentlyContinue{Environment.NewLine}" +
                            $"}}{Environment.NewLine}" +
                            $"\"{name} restored.\"",
-            DetectionScript = $"$svc = Get-CimInstance Win32_Service -Filter \"Name='{serviceName}'\" -ErrorAction SilentlyContinue{Environment.NewLine}" +
+            DetectionScript = $"$svc = Get-CimInstance Win32_BaseService -Filter \"Name='{serviceName}'\" -ErrorAction SilentlyContinue{Environment.NewLine}" +
                               "if (-not $svc) { \"Disabled\" } elseif ($svc.StartMode -eq \"Disabled\") { \"Enabled\" } else { \"Disabled\" }",
             IncludeInApplyAll = includeInApplyAll
         };
