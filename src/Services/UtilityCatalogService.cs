@@ -156,7 +156,7 @@ foreach ($runPath in @("HKCU:\Software\Microsoft\Windows\CurrentVersion\Run","HK
                 ShowConsole = true,
                 Script = """
 $packaged = Join-Path $PSScriptRoot "Tools\0Delay.bat"
-$fallback = "C:\Users\Zalvivia\Documents\0Delay.bat"
+$fallback = "$env:USERPROFILE\Documents\0Delay.bat"
 $path = if (Test-Path $packaged) { $packaged } elseif (Test-Path $fallback) { $fallback } else { throw "0Delay.bat was not found." }
 Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`"" -Wait
 "0Delay sequence completed."
@@ -172,7 +172,7 @@ Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`"" -Wait
                 ShowConsole = true,
                 Script = """
 $packaged = Join-Path $PSScriptRoot "Tools\Kb+Mouse.bat"
-$fallback = "C:\Users\Zalvivia\Documents\Kb+Mouse.bat"
+$fallback = "$env:USERPROFILE\Documents\Kb+Mouse.bat"
 $path = if (Test-Path $packaged) { $packaged } elseif (Test-Path $fallback) { $fallback } else { throw "Kb+Mouse.bat was not found." }
 Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`"" -Wait
 "Keyboard + Mouse sequence completed."
@@ -237,7 +237,7 @@ ipconfig /flushdns | Out-Null
                 Description = "Launches the Sysinternals Autoruns tool from your Vortex pack for deeper startup inspection.",
                 ButtonLabel = "Open",
                 Script = """
-$path = "C:\Users\Zalvivia\Documents\Vortex Ultimate\Disable Services Vortex\Autoruns64.exe"
+$path = "$env:USERPROFILE\Documents\Vortex Ultimate\Disable Services Vortex\Autoruns64.exe"
 if (-not (Test-Path $path)) { throw "Autoruns64.exe not found." }
 Start-Process -FilePath $path
 "Autoruns launched."
@@ -251,7 +251,7 @@ Start-Process -FilePath $path
                 Description = "Launches MSI Utility v3 from your pack for interrupt policy tuning.",
                 ButtonLabel = "Open",
                 Script = """
-$path = "C:\Users\Zalvivia\Documents\Vortex Ultimate\NVIDIA PACK\NVIDIA PACK\MSI_util_v3.exe"
+$path = "$env:USERPROFILE\Documents\Vortex Ultimate\NVIDIA PACK\NVIDIA PACK\MSI_util_v3.exe"
 if (-not (Test-Path $path)) { throw "MSI_util_v3.exe not found." }
 Start-Process -FilePath $path
 "MSI Utility launched."
@@ -386,7 +386,7 @@ Start-Process -FilePath $path
                 Description = "Launches your original V20 batch pack from inside the Vortex shell.",
                 ButtonLabel = "Launch",
                 Script = """
-$path = "C:\Users\Zalvivia\Documents\Vortex Ultimate\Vortex V20.bat"
+$path = "$env:USERPROFILE\Documents\Vortex Ultimate\Vortex V20.bat"
 if (-not (Test-Path $path)) { throw "Vortex V20.bat not found." }
 Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
 "Vortex master pack launched."
@@ -400,7 +400,7 @@ Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
                 Description = "Launches the original Vortex Mouse Panel pack for HIDUSBF and older flow steps.",
                 ButtonLabel = "Launch",
                 Script = """
-$path = "C:\Users\Zalvivia\Documents\Vortex Ultimate\Vortex Mouse Panel V2.bat"
+$path = "$env:USERPROFILE\Documents\Vortex Ultimate\Vortex Mouse Panel V2.bat"
 if (-not (Test-Path $path)) { throw "Vortex Mouse Panel V2.bat not found." }
 Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
 "Legacy mouse panel launched."
@@ -414,7 +414,7 @@ Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
                 Description = "Launches the original keyboard pack for polling and power-plan steps.",
                 ButtonLabel = "Launch",
                 Script = """
-$path = "C:\Users\Zalvivia\Documents\Vortex Ultimate\Vortex Keyboard Panel V4.bat"
+$path = "$env:USERPROFILE\Documents\Vortex Ultimate\Vortex Keyboard Panel V4.bat"
 if (-not (Test-Path $path)) { throw "Vortex Keyboard Panel V4.bat not found." }
 Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
 "Legacy keyboard panel launched."
@@ -428,7 +428,7 @@ Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
                 Description = "Launches the original network pack for MSI Utility and Ethernet-only tuning steps.",
                 ButtonLabel = "Launch",
                 Script = """
-$path = "C:\Users\Zalvivia\Documents\Vortex Ultimate\Vortex Network Panel V3.bat"
+$path = "$env:USERPROFILE\Documents\Vortex Ultimate\Vortex Network Panel V3.bat"
 if (-not (Test-Path $path)) { throw "Vortex Network Panel V3.bat not found." }
 Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
 "Legacy network panel launched."
@@ -442,7 +442,7 @@ Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
                 Description = "Launches the original process lowering pack for background process trimming.",
                 ButtonLabel = "Launch",
                 Script = """
-$path = "C:\Users\Zalvivia\Documents\Vortex Ultimate\Vortex Process Lowering\Vortex Process Lowering\Vortex Process Panel.bat"
+$path = "$env:USERPROFILE\Documents\Vortex Ultimate\Vortex Process Lowering\Vortex Process Lowering\Vortex Process Panel.bat"
 if (-not (Test-Path $path)) { throw "Vortex Process Panel.bat not found." }
 Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
 "Legacy process panel launched."
@@ -456,7 +456,7 @@ Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
                 Description = "Launches NVIDIA Profile Inspector with your Vortex profile pack nearby.",
                 ButtonLabel = "Open",
                 Script = """
-$path = "C:\Users\Zalvivia\Documents\Vortex Ultimate\NVIDIA PACK\NVIDIA PACK\Nvidia Profile Inspector\nvidiaProfileInspector.exe"
+$path = "$env:USERPROFILE\Documents\Vortex Ultimate\NVIDIA PACK\NVIDIA PACK\Nvidia Profile Inspector\nvidiaProfileInspector.exe"
 if (-not (Test-Path $path)) { throw "nvidiaProfileInspector.exe not found." }
 Start-Process -FilePath $path
 "NVIDIA Profile Inspector launched."
@@ -470,7 +470,7 @@ Start-Process -FilePath $path
                 Description = "Launches the NVIDIA debloat pack from your Vortex toolkit.",
                 ButtonLabel = "Launch",
                 Script = """
-$path = "C:\Users\Zalvivia\Documents\Vortex Ultimate\NVIDIA PACK\NVIDIA PACK\Nvidia Debloat.bat"
+$path = "$env:USERPROFILE\Documents\Vortex Ultimate\NVIDIA PACK\NVIDIA PACK\Nvidia Debloat.bat"
 if (-not (Test-Path $path)) { throw "Nvidia Debloat.bat not found." }
 Start-Process -FilePath "cmd.exe" -ArgumentList "/c `"$path`""
 "NVIDIA debloat pack launched."

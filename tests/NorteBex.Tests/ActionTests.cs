@@ -33,6 +33,29 @@ public class ActionTests
     }
 
     [Fact]
+    public async Task Tool_launcher_finds_its_tool_in_the_users_documents()
+    {
+        var action = new UtilityCatalogService().BuildUtilities().Single(x => x.Id == "autoruns-launch");
+        // The stand-in's user profile folder.
+        var pack = Path.Combine(Path.GetTempPath(), "nortebex-windows", "Users", "User", "Documents", "Vortex Ultimate");
+        var tool = Path.Combine(pack, "Disable Services Vortex", "Autoruns64.exe");
+        Directory.CreateDirectory(Path.GetDirectoryName(tool)!);
+        File.WriteAllText(tool, "#!/bin/sh\n");
+        File.SetUnixFileMode(tool, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        try
+        {
+            var result = await _powerShell.ExecuteAsync(action.Script, action.ShowConsole);
+
+            Assert.True(result.Success, result.Error);
+            Assert.Equal("Autoruns launched.", result.Output);
+        }
+        finally
+        {
+            Directory.Delete(pack, recursive: true);
+        }
+    }
+
+    [Fact]
     public async Task Cancelled_script_is_stopped()
     {
         var folder = Directory.CreateDirectory(Path.Combine(TestEnvironment.DataHome, "cancel-test")).FullName;
