@@ -45,12 +45,12 @@ public sealed class TweakStateService
         var script = $"$ErrorActionPreference = 'Stop'\ntry {{{Environment.NewLine}{Indent(tweak.DetectionScript, 2)}{Environment.NewLine}}}\ncatch {{\n  \"Disabled\"\n}}";
 
         var result = await _powerShell.ExecuteAsync(script);
-        // Falls back to the error text when the output is blank. Matching is by substring, so
-        // output such as "Inactive" also contains "Active" and counts as enabled.
+        // Falls back to the error text when the output is blank. The whole output must be one of
+        // the words, so output such as "Inactive" or "Not enabled" counts as disabled.
         var output = string.IsNullOrWhiteSpace(result.Output) ? result.Error : result.Output;
-        return output.Contains("Enabled", StringComparison.OrdinalIgnoreCase)
-               || output.Contains("Active", StringComparison.OrdinalIgnoreCase)
-               || output.Contains("True", StringComparison.OrdinalIgnoreCase);
+        return output.Equals("Enabled", StringComparison.OrdinalIgnoreCase)
+               || output.Equals("Active", StringComparison.OrdinalIgnoreCase)
+               || output.Equals("True", StringComparison.OrdinalIgnoreCase);
     }
 
     private static string Indent(string text, int spaces)

@@ -7,6 +7,7 @@ public class TweakStateServiceTests
 {
     [Theory]
     [InlineData("'Enabled'", null, true, "Active")]
+    [InlineData("'Inactive'", true, false, "Inactive")]
     [InlineData("throw 'value missing'", true, false, "Inactive")]
     [InlineData("", true, true, "Active")]
     [InlineData("", null, false, "Inactive")]
