@@ -216,8 +216,9 @@ public sealed class TweakCatalogService
             RegistryDword("Network", "DNS", "adapter-timeout-cache-disabled", "Adapter Timeout Cache Disabled", "HKLM:\\SYSTEM\\CurrentControlSet\\Services\\Dnscache\\Parameters", "AdapterTimeoutCacheTime", 0, 120, "+1.3%", "Low", "Reduces adapter timeout cache duration."));
 
         // Tuple fields are id, name, apply command, revert command, description and the label
-        // searched for in "netsh int tcp show global" output. The autotuning entry uses the same
-        // command for apply and revert.
+        // searched for in "netsh int tcp show global" output, where detection looks for the value
+        // after "=" in the apply command. The autotuning entry uses the same command for apply and
+        // revert.
         foreach (var setting in new[]
         {
             ("rss-enabled", "RSS Enabled", "netsh int tcp set global rss=enabled", "netsh int tcp set global rss=default", "Receive Side Scaling stays enabled for multicore packet handling.", "rss state"),
@@ -242,7 +243,7 @@ public sealed class TweakCatalogService
                 setting.Item5,
                 $"{setting.Item3}{Environment.NewLine}\"{setting.Item2} applied.\"",
                 $"{setting.Item4}{Environment.NewLine}\"{setting.Item2} restored.\"",
-                $"$out = netsh int tcp show global{Environment.NewLine}if ($out -match \"{setting.Item6}.*enabled\" -or $out -match \"{setting.Item6}.*normal\" -or $out -match \"{setting.Item6}.*disabled\") {{ \"Enabled\" }} else {{ \"Disabled\" }}",
+                $"$out = netsh int tcp show global{Environment.NewLine}if ($out -match \"{setting.Item6}.*{setting.Item3.Split('=')[1]}\") {{ \"Enabled\" }} else {{ \"Disabled\" }}",
                 false,
                 false,
                 "Kept out of Apply All so the Network page cannot batch-change live TCP globals.",
