@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using NorteBex.Models;
 
 namespace NorteBex.Services;
@@ -94,7 +95,8 @@ public sealed class AdvisorService
                     $"On this rig, temperature strategy should follow the active load. CPU usage is {telemetry.CpuUsage:0.#}% at {telemetry.CpuClockMHz:0} MHz and GPU usage is {telemetry.GpuUsage:0.#}%. If either side stays above the low-80s under normal play, back off the most aggressive power or background-kill steps until airflow is verified.");
         }
 
-        if (ContainsAny(query, "ram", "memory"))
+        // "ram" is matched as a whole word, so "program" or "framerate" does not count.
+        if (Regex.IsMatch(query, @"\bram\b", RegexOptions.IgnoreCase) || ContainsAny(query, "memory"))
         {
             return ($"{persona}. RAM usage is {telemetry.MemoryUsedGb:0.#}/{telemetry.MemoryTotalGb:0.#} GB, or {telemetry.MemoryUsagePercent:0.#}%. With {profile.MemoryTotalGb:0.#} GB installed at {profile.MemorySpeedMHz:0} MHz, the next wins come from startup trimming and keeping only high-value resident apps.",
                     $"Memory posture looks {(telemetry.MemoryUsagePercent > 82 ? "tight" : "healthy")}. If you want lower frametime spikes, prioritize startup cleanup, browser/process trimming, and the RAM/Maximum tweak pages before stacking more background utilities.");
@@ -116,7 +118,8 @@ public sealed class AdvisorService
                     $"For frametime stability, look at the GPU, Monitor, and Maximum tabs together. If stutter is the complaint, apply the display-pipeline tweaks before touching the riskiest Extreme items, then validate in the actual game.");
         }
 
-        if (ContainsAny(query, "startup", "autorun", "boot"))
+        // "secure boot" is left to the BIOS branch below.
+        if (ContainsAny(query, "startup", "autorun", "boot") && !ContainsAny(query, "secure boot"))
         {
             return ($"{persona}. Vortex is already reading live startup entries. There are {enabledCount} active tweaks overall, and the quickest boot gains still come from disabling low-value launchers, overlays, update agents, and chat clients from the Startup tab.",
                     "Use the Startup page first, then cross-check with Autoruns if something still respawns. A clean startup profile usually gives more reliable responsiveness than stacking another ten registry edits.");
@@ -142,7 +145,8 @@ public sealed class AdvisorService
             return (detail, $"CPU plan: keep the power plan stable, reduce background services, then test latency. On this machine, {telemetry.CpuUsage:0.#}% CPU load and {FormatTemp(telemetry.CpuTemperature)} temperature suggest {(telemetry.CpuUsage > 70 ? "you should trim processes before adding more tweaks" : "there is room for stronger scheduling tweaks if thermals stay controlled")}.");
         }
 
-        if (ContainsAny(query, "ssd", "hdd", "disk", "storage", "trim", "drive"))
+        // "drive" is matched as a whole word, so "driver" does not count.
+        if (ContainsAny(query, "ssd", "hdd", "disk", "storage", "trim") || Regex.IsMatch(query, @"\bdrives?\b", RegexOptions.IgnoreCase))
         {
             return ($"{persona}. Storage snapshot: {profile.PrimaryDisk} ({profile.DiskType}), disk busy {telemetry.DiskBusyPercent:0.#}%. Use TRIM/cleanup for SSDs, avoid old-school defrag behavior on SSDs, and clear shader/temp caches only when apps are closed.",
                     $"Storage strategy: for {profile.DiskType}, prioritize safe cleanup, Windows Update cache removal, shader cache refresh, and startup reduction. If disk busy stays high at idle, check indexing, launchers, cloud sync, and antivirus scans before blaming the drive.");

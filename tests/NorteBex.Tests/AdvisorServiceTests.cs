@@ -23,6 +23,9 @@ public class AdvisorServiceTests
     [InlineData("   ", "Ask about FPS")]
     [InlineData("Why is my PC so hot?", "ChatGPT profile | Direct | Balanced. CPU is at Unavailable, GPU is at Unavailable")]
     [InlineData("How do I lower my ping?", "ChatGPT profile | Direct | Balanced. Current throughput is 0.0 down")]
+    [InlineData("How do I enable secure boot?", "ChatGPT profile | Direct | Balanced. BIOS snapshot")]
+    [InlineData("Which program slows my framerate?", "ChatGPT profile | Direct | Balanced. App optimization")]
+    [InlineData("My audio crackles since the driver update", "ChatGPT profile | Direct | Balanced. Audio problems")]
     public void Questions_are_routed_by_keyword(string question, string titleStart)
     {
         var settings = new UiConfig();
