@@ -483,8 +483,9 @@ public sealed class AiChatService
     }
 
     /// <summary>
-    /// Null, blank, or any known failure prefix (case-insensitive) counts as unusable. A new
-    /// provider's failure prefix has to be added here too.
+    /// Null, blank, any known failure prefix (case-insensitive) or an "... returned an empty
+    /// response." placeholder counts as unusable. A new provider's failure prefix has to be added
+    /// here too.
     /// </summary>
     private static bool IsUsableProviderAnswer(string? answer)
     {
@@ -497,7 +498,8 @@ public sealed class AiChatService
             && !answer.StartsWith("OpenAI connection failed:", StringComparison.OrdinalIgnoreCase)
             && !answer.StartsWith("AI provider connection failed:", StringComparison.OrdinalIgnoreCase)
             && !answer.StartsWith("Claude connection failed:", StringComparison.OrdinalIgnoreCase)
-            && !answer.StartsWith("Gemini connection failed:", StringComparison.OrdinalIgnoreCase);
+            && !answer.StartsWith("Gemini connection failed:", StringComparison.OrdinalIgnoreCase)
+            && !answer.EndsWith(" returned an empty response.", StringComparison.OrdinalIgnoreCase);
     }
 
     private static string TrimError(string body)
