@@ -83,7 +83,7 @@ public sealed class StartupEntryService
     {
         try
         {
-            var backups = LoadBackups();
+            var backups = LoadBackups(throwIfUnreadable: true);
 
             if (item.SourceKind.Equals("Registry", StringComparison.OrdinalIgnoreCase))
             {
@@ -153,7 +153,7 @@ public sealed class StartupEntryService
     {
         try
         {
-            var backups = LoadBackups();
+            var backups = LoadBackups(throwIfUnreadable: true);
             if (!backups.TryGetValue(item.Id, out var backup))
             {
                 return (false, "No backup record was found for this startup item.");
@@ -305,11 +305,12 @@ public sealed class StartupEntryService
         };
     }
 
-    private Dictionary<string, StartupBackupRecord> LoadBackups()
+    private Dictionary<string, StartupBackupRecord> LoadBackups(bool throwIfUnreadable = false)
     {
         if (!File.Exists(_backupFilePath))
         {
-            // A missing or unreadable backup file counts as having no backups, never as an error.
+            // A missing or unreadable backup file counts as having no backups. Only a disable or
+            // enable, whose save would overwrite it, treats an unreadable file as an error.
             return new Dictionary<string, StartupBackupRecord>(StringComparer.OrdinalIgnoreCase);
         }
 
@@ -321,7 +322,7 @@ public sealed class StartupEntryService
             return JsonSerializer.Deserialize<Dictionary<string, StartupBackupRecord>>(json)
                    ?? new Dictionary<string, StartupBackupRecord>(StringComparer.OrdinalIgnoreCase);
         }
-        catch
+        catch when (!throwIfUnreadable)
         {
             return new Dictionary<string, StartupBackupRecord>(StringComparer.OrdinalIgnoreCase);
         }
