@@ -221,7 +221,7 @@ public sealed class TweakCatalogService
         // revert.
         foreach (var setting in new[]
         {
-            ("rss-enabled", "RSS Enabled", "netsh int tcp set global rss=enabled", "netsh int tcp set global rss=default", "Receive Side Scaling stays enabled for multicore packet handling.", "rss state"),
+            ("rss-enabled", "RSS Enabled", "netsh int tcp set global rss=enabled", "netsh int tcp set global rss=default", "Receive Side Scaling stays enabled for multicore packet handling.", "Receive-Side Scaling State"),
             ("autotuning-normal", "Auto Tuning Normal", "netsh int tcp set global autotuninglevel=normal", "netsh int tcp set global autotuninglevel=normal", "Keeps TCP autotuning on the normal profile.", "Receive Window Auto-Tuning Level"),
             ("ecn-disabled", "ECN Capability Disabled", "netsh int tcp set global ecncapability=disabled", "netsh int tcp set global ecncapability=default", "Disables ECN capability for compatibility.", "ECN Capability"),
             ("timestamps-disabled", "TCP Timestamps Disabled", "netsh int tcp set global timestamps=disabled", "netsh int tcp set global timestamps=default", "Turns TCP timestamps off to trim header overhead.", "Timestamps"),
