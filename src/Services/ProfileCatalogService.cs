@@ -489,7 +489,7 @@ Remove-Item "$env:LOCALAPPDATA\Riot Games\Riot Client\Cache\*" -Recurse -Force -
         // the JSON file name the script writes, so it must stay unique within this table. Several
         // games sharing an executable name, such as hl2.exe, each resolve to whichever copy the
         // recursive search finds first.
-        var games = new[]
+        var games = new (string Id, string Name, string Studio, string AppId, string Exe)[]
         {
             ("league", "League of Legends Profile", "Riot Games", "20590", "LeagueClient.exe"),
             ("marvel-rivals", "Marvel Rivals Profile", "NetEase Games", "2767030", "MarvelRivals_Launcher.exe"),
@@ -581,7 +581,7 @@ Remove-Item "$env:LOCALAPPDATA\Riot Games\Riot Client\Cache\*" -Recurse -Force -
 
         // Select is lazy, so each enumeration builds new UtilityAction objects. The foreach in
         // BuildGameProfiles enumerates it exactly once per call.
-        return games.Select(game => BuildGenericGameProfile(game.Item1, game.Item2, game.Item3, game.Item4, game.Item5));
+        return games.Select(game => BuildGenericGameProfile(game.Id, game.Name, game.Studio, game.AppId, game.Exe));
     }
 
     /// <summary>

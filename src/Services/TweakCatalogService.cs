@@ -109,7 +109,7 @@ public sealed class TweakCatalogService
 
         // Tuple fields are id, display name, service name, restore startup type and description.
         // Each service is disabled with the same gain and impact.
-        foreach (var service in new[]
+        foreach (var (id, name, serviceName, restoreType, description) in new[]
         {
             ("mapsbroker-off", "Maps Broker Off", "MapsBroker", "Manual", "Location download broker stays off when maps are unused."),
             ("trkwks-off", "Distributed Link Tracking Off", "TrkWks", "Automatic", "Disables distributed link tracking background churn."),
@@ -124,9 +124,9 @@ public sealed class TweakCatalogService
             ("fax-off", "Fax Service Off", "Fax", "Manual", "Disables fax service on non-fax systems.")
         })
         {
-            // Item4 is the startup type written back on revert, so it must be a value Set-Service
-            // accepts after normalisation.
-            tweaks.Add(ServiceStartup("Performance", "Background Services", service.Item1, service.Item2, service.Item3, "Disabled", service.Item4, "+2.6%", "Medium", service.Item5));
+            // restoreType is the startup type written back on revert, so it must be a value
+            // Set-Service accepts after normalisation.
+            tweaks.Add(ServiceStartup("Performance", "Background Services", id, name, serviceName, "Disabled", restoreType, "+2.6%", "Medium", description));
         }
     }
 
@@ -219,7 +219,7 @@ public sealed class TweakCatalogService
         // searched for in "netsh int tcp show global" output, where detection looks for the value
         // after "=" in the apply command. The autotuning entry uses the same command for apply and
         // revert.
-        foreach (var setting in new[]
+        foreach (var (id, name, applyCommand, revertCommand, description, label) in new[]
         {
             ("rss-enabled", "RSS Enabled", "netsh int tcp set global rss=enabled", "netsh int tcp set global rss=default", "Receive Side Scaling stays enabled for multicore packet handling.", "Receive-Side Scaling State"),
             ("autotuning-normal", "Auto Tuning Normal", "netsh int tcp set global autotuninglevel=normal", "netsh int tcp set global autotuninglevel=normal", "Keeps TCP autotuning on the normal profile.", "Receive Window Auto-Tuning Level"),
@@ -236,14 +236,14 @@ public sealed class TweakCatalogService
             tweaks.Add(CommandTweak(
                 "Network",
                 "Netsh",
-                setting.Item1,
-                setting.Item2,
+                id,
+                name,
                 "+1.4%",
                 "Medium",
-                setting.Item5,
-                $"{setting.Item3}{Environment.NewLine}\"{setting.Item2} applied.\"",
-                $"{setting.Item4}{Environment.NewLine}\"{setting.Item2} restored.\"",
-                $"$out = netsh int tcp show global{Environment.NewLine}if ($out -match \"{setting.Item6}.*{setting.Item3.Split('=')[1]}\") {{ \"Enabled\" }} else {{ \"Disabled\" }}",
+                description,
+                $"{applyCommand}{Environment.NewLine}\"{name} applied.\"",
+                $"{revertCommand}{Environment.NewLine}\"{name} restored.\"",
+                $"$out = netsh int tcp show global{Environment.NewLine}if ($out -match \"{label}.*{applyCommand.Split('=')[1]}\") {{ \"Enabled\" }} else {{ \"Disabled\" }}",
                 false,
                 false,
                 "Kept out of Apply All so the Network page cannot batch-change live TCP globals.",
@@ -424,7 +424,7 @@ public sealed class TweakCatalogService
 
         // These are the same tuple layout as the service lists above; the service names contain
         // spaces and dots and are passed into quoted filters unchanged.
-        foreach (var driver in new[]
+        foreach (var (id, name, serviceName, restoreType, description) in new[]
         {
             ("nvdisplaycontainer-off", "NVDisplay.Container Off", "NVDisplay.ContainerLocalSystem", "Automatic", "Disables NVIDIA display container service."),
             ("nvtelemetrycontainer-off", "NVIDIA Telemetry Container Off", "NvTelemetryContainer", "Automatic", "Disables NVIDIA telemetry container."),
@@ -434,7 +434,7 @@ public sealed class TweakCatalogService
             ("amd-user-experience-off", "AMD User Experience Off", "AMD External Events Client Module", "Automatic", "Disables AMD client event module.")
         })
         {
-            tweaks.Add(ServiceStartup("GPU", "Driver Services", driver.Item1, driver.Item2, driver.Item3, "Disabled", driver.Item4, "+2.6%", "Extreme", driver.Item5));
+            tweaks.Add(ServiceStartup("GPU", "Driver Services", id, name, serviceName, "Disabled", restoreType, "+2.6%", "Extreme", description));
         }
     }
 
@@ -492,7 +492,7 @@ public sealed class TweakCatalogService
             RegistryDword("Privacy", "Explorer", "news-and-interests-off", "News And Interests Off", "HKCU:\\Software\\Microsoft\\Windows\\CurrentVersion\\Feeds", "ShellFeedsTaskbarViewMode", 2, 0, "+1.5%", "Low", "Disables taskbar news and interests."));
 
         // A restore type of "Disabled" (RemoteRegistry) makes revert leave the service disabled.
-        foreach (var service in new[]
+        foreach (var (id, name, serviceName, restoreType, description) in new[]
         {
             ("dmwappushservice-off", "dmwappushservice Off", "dmwappushservice", "Manual", "Disables WAP push message routing."),
             ("mapsbroker-off-privacy", "Maps Broker Off", "MapsBroker", "AutomaticDelayedStart", "Disables maps broker background activity."),
@@ -511,7 +511,7 @@ public sealed class TweakCatalogService
             ("pcasvc-off-privacy2", "Program Compatibility Assistant Off", "PcaSvc", "Manual", "Disables program compatibility assistant.")
         })
         {
-            tweaks.Add(ServiceStartup("Privacy", "Services", service.Item1, service.Item2, service.Item3, "Disabled", service.Item4, "+1.6%", "Medium", service.Item5));
+            tweaks.Add(ServiceStartup("Privacy", "Services", id, name, serviceName, "Disabled", restoreType, "+1.6%", "Medium", description));
         }
     }
 
@@ -540,7 +540,7 @@ public sealed class TweakCatalogService
             CommandTweak("Maintenance", "Power", "hibernate-off", "Hibernate Off", "+1.3%", "Medium", "Disables hibernation and removes hiberfil.sys.", "powercfg -h off\n\"Hibernate disabled.\"", "powercfg -h on\n\"Hibernate restored.\"", "$out = powercfg /a\nif ($out -match \"Hibernate has not been enabled\") { \"Enabled\" } else { \"Disabled\" }", false, false, string.Empty, false, true),
             CommandTweak("Maintenance", "Windows Update", "software-distribution-clean", "SoftwareDistribution Clean", "+1.4%", "Utility", "Stops update services, clears the download cache, and starts them again.", "Stop-Service wuauserv -ErrorAction SilentlyContinue\nStop-Service bits -ErrorAction SilentlyContinue\nRemove-Item \"$env:SystemRoot\\SoftwareDistribution\\Download\\*\" -Recurse -Force -ErrorAction SilentlyContinue\nStart-Service bits -ErrorAction SilentlyContinue\nStart-Service wuauserv -ErrorAction SilentlyContinue\n\"SoftwareDistribution download cache cleaned.\"", "\"Cleanup action does not require a revert.\"", "\"Disabled\"", false, false, string.Empty, false, true));
 
-        foreach (var service in new[]
+        foreach (var (id, name, serviceName, restoreType, description) in new[]
         {
             ("push-to-install-off", "Push To Install Off", "PushToInstall", "Manual", "Disables the PushToInstall service."),
             ("usosvc-off", "Update Orchestrator Off", "UsoSvc", "Automatic", "Disables update orchestrator service."),
@@ -555,7 +555,7 @@ public sealed class TweakCatalogService
             ("appreadiness-off", "App Readiness Off", "AppReadiness", "Manual", "Disables app readiness service.")
         })
         {
-            tweaks.Add(ServiceStartup("Maintenance", "Services", service.Item1, service.Item2, service.Item3, "Disabled", service.Item4, "+1.5%", "Extreme", service.Item5));
+            tweaks.Add(ServiceStartup("Maintenance", "Services", id, name, serviceName, "Disabled", restoreType, "+1.5%", "Extreme", description));
         }
     }
 
@@ -593,7 +593,7 @@ public sealed class TweakCatalogService
 
         // Optional services are disabled as Extreme impact, but their ServiceStartup calls still
         // default to Apply All.
-        foreach (var service in new[]
+        foreach (var (id, name, serviceName, restoreType, description) in new[]
         {
             ("ajrouter-off", "AllJoyn Router Off", "AJRouter", "Manual", "Disables AllJoyn router service."),
             ("alg-off", "ALG Off", "ALG", "Manual", "Disables application layer gateway service."),
@@ -639,7 +639,7 @@ public sealed class TweakCatalogService
             ("wudfsvc-off", "Windows Driver Foundation Off", "WudfSvc", "Manual", "Disables user-mode driver framework service.")
         })
         {
-            tweaks.Add(ServiceStartup("Extreme", "Optional Services", service.Item1, service.Item2, service.Item3, "Disabled", service.Item4, "+2.5%", "Extreme", service.Item5));
+            tweaks.Add(ServiceStartup("Extreme", "Optional Services", id, name, serviceName, "Disabled", restoreType, "+2.5%", "Extreme", description));
         }
 
         // Registry entries here are forced out of Apply All by the Extreme page rule.
