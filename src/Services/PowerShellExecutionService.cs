@@ -33,9 +33,7 @@ public sealed class PowerShellExecutionService
             RedirectStandardError = true,
             UseShellExecute = false,
             CreateNoWindow = true,
-            Arguments = _shellPath.EndsWith("pwsh.exe", StringComparison.OrdinalIgnoreCase)
-                ? $"-NoLogo -NoProfile -NonInteractive -ExecutionPolicy Bypass -File \"{tempPath}\""
-                : $"-NoLogo -NoProfile -NonInteractive -ExecutionPolicy Bypass -File \"{tempPath}\""
+            Arguments = $"-NoLogo -NoProfile -NonInteractive -ExecutionPolicy Bypass -File \"{tempPath}\""
         };
 
         try
@@ -85,9 +83,7 @@ public sealed class PowerShellExecutionService
             var startInfo = new ProcessStartInfo
             {
                 FileName = _shellPath,
-                Arguments = _shellPath.EndsWith("pwsh.exe", StringComparison.OrdinalIgnoreCase)
-                    ? $"-NoLogo -NoProfile -ExecutionPolicy Bypass -File \"{tempPath}\""
-                    : $"-NoLogo -NoProfile -ExecutionPolicy Bypass -File \"{tempPath}\"",
+                Arguments = $"-NoLogo -NoProfile -ExecutionPolicy Bypass -File \"{tempPath}\"",
                 UseShellExecute = true,
                 CreateNoWindow = false,
                 WindowStyle = ProcessWindowStyle.Normal

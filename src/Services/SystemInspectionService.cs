@@ -43,8 +43,7 @@ $hags = Get-ItemProperty -Path "HKLM:\SYSTEM\CurrentControlSet\Control\GraphicsD
 } | ConvertTo-Json -Compress
 """;
 
-        // The false argument and the default token are passed as they are.
-        var result = await _powerShell.ExecuteAsync(script, false, default);
+        var result = await _powerShell.ExecuteAsync(script);
         if (!result.Success || string.IsNullOrWhiteSpace(result.Output))
         {
             return new SystemSnapshot();
