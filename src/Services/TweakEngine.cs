@@ -1,9 +1,4 @@
-using System.Runtime.InteropServices;
-using System.Net.NetworkInformation;
-using System.Net.Sockets;
-using System.Text.Json;
 using NorteBex.Models;
-using Microsoft.Win32;
 
 namespace NorteBex.Services;
 

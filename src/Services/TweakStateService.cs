@@ -21,8 +21,7 @@ public sealed class TweakStateService
     {
         foreach (var tweak in tweaks)
         {
-            var enabled = await DetectAsync(tweak);
-            tweak.IsEnabled = enabled;
+            tweak.IsEnabled = await DetectAsync(tweak);
             // Status is derived from the detected value: "Active" when detection returns true,
             // otherwise "Inactive".
             tweak.Status = tweak.IsEnabled == true ? "Active" : "Inactive";
