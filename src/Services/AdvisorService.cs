@@ -296,16 +296,16 @@ public sealed class AdvisorService
     /// </summary>
     private static string GetBufferbloatGrade(TelemetrySnapshot telemetry)
     {
-        var score = telemetry.DpcLatencyUs;
+        var latency = telemetry.DpcLatencyUs;
         var transfer = telemetry.NetworkDownloadMbps + telemetry.NetworkUploadMbps;
         // For example, 100 us with 30 down and 20 up (50 total) gives A+. The same latency at 100
         // total gives A. Once latency is above 220 us, the rate is ignored.
-        if (score <= 120 && transfer <= 80) return "A+";
-        if (score <= 220 && transfer <= 180) return "A";
+        if (latency <= 120 && transfer <= 80) return "A+";
+        if (latency <= 220 && transfer <= 180) return "A";
         // Rows B to D depend on latency alone: up to 420 us gives B, up to 850 us gives C, and
         // anything higher, including NaN, gives D.
-        if (score <= 420) return "B";
-        if (score <= 850) return "C";
+        if (latency <= 420) return "B";
+        if (latency <= 850) return "C";
         return "D";
     }
 }
