@@ -96,70 +96,71 @@ public sealed class TweakEngine
     private static bool ContainsHklmMutation(string script)
         => script.Contains("HKLM:", StringComparison.OrdinalIgnoreCase)
            || script.Contains("HKEY_LOCAL_MACHINE", StringComparison.OrdinalIgnoreCase);
-           /// <summary>
-           /// Returns an empty string when the apply script passes, otherwise the refusal message.
-           /// Only ApplyScript is scanned, and the match is a case-insensitive substring, so the
-           /// first marker found is the one reported.
-           /// </summary>
-           private static string ValidateScriptSafety(TweakDefinition tweak)
-           {
-               var script = tweak.ApplyScript;
-               // The service names are quoted so that only the quoted form matches. For example,
-               // "Dhcp" with quotes blocks the script, while an unquoted Dhcp does not.
-               string[] criticalMarkers =
-               {
-                   "Disable-NetAdapter",
-                   "Restart-NetAdapter",
-                   "Remove-NetIPAddress",
-                   "New-NetIPAddress",
-                   "netsh winsock reset",
-                   "netsh int ip reset",
-                   "netsh interface ip reset",
-                   "autotuninglevel=disabled",
-                   "chimney=enabled",
-                   "dca=enabled",
-                   "netdns=enabled",
-                   "congestionprovider=ctcp",
-                   "\"WlanSvc\"",
-                   "\"Dhcp\"",
-                   "\"NlaSvc\"",
-                   "\"netprofm\"",
-                   "\"Dnscache\"",
-                   "\"WinDefend\"",
-                   "\"SecurityHealthService\"",
-                   "\"VSS\"",
-                   "\"swprv\"",
-                   "\"BITS\"",
-                   "\"wuauserv\""
-               };
 
-               foreach (var marker in criticalMarkers)
-               {
-                   if (script.Contains(marker, StringComparison.OrdinalIgnoreCase))
-                   {
-                       return $"Safety guard blocked '{tweak.Name}' because it contains network-risk command '{marker}'.";
-                   }
-               }
+    /// <summary>
+    /// Returns an empty string when the apply script passes, otherwise the refusal message.
+    /// Only ApplyScript is scanned, and the match is a case-insensitive substring, so the
+    /// first marker found is the one reported.
+    /// </summary>
+    private static string ValidateScriptSafety(TweakDefinition tweak)
+    {
+        var script = tweak.ApplyScript;
+        // The service names are quoted so that only the quoted form matches. For example,
+        // "Dhcp" with quotes blocks the script, while an unquoted Dhcp does not.
+        string[] criticalMarkers =
+        {
+            "Disable-NetAdapter",
+            "Restart-NetAdapter",
+            "Remove-NetIPAddress",
+            "New-NetIPAddress",
+            "netsh winsock reset",
+            "netsh int ip reset",
+            "netsh interface ip reset",
+            "autotuninglevel=disabled",
+            "chimney=enabled",
+            "dca=enabled",
+            "netdns=enabled",
+            "congestionprovider=ctcp",
+            "\"WlanSvc\"",
+            "\"Dhcp\"",
+            "\"NlaSvc\"",
+            "\"netprofm\"",
+            "\"Dnscache\"",
+            "\"WinDefend\"",
+            "\"SecurityHealthService\"",
+            "\"VSS\"",
+            "\"swprv\"",
+            "\"BITS\"",
+            "\"wuauserv\""
+        };
 
-               return string.Empty;
-           }
+        foreach (var marker in criticalMarkers)
+        {
+            if (script.Contains(marker, StringComparison.OrdinalIgnoreCase))
+            {
+                return $"Safety guard blocked '{tweak.Name}' because it contains network-risk command '{marker}'.";
+            }
+        }
 
-/// <summary>
-/// Decides whether the post-apply network check runs: either the tweak lives on the Network page or
-/// its apply script contains one of these fragments.
-/// </summary>
-private static bool IsNetworkTouchingTweak(TweakDefinition tweak)
-{
-    return tweak.Page.Equals("Network", StringComparison.OrdinalIgnoreCase)
-        || tweak.ApplyScript.Contains("Get-NetAdapter", StringComparison.OrdinalIgnoreCase)
-        || tweak.ApplyScript.Contains("Set-DnsClientServerAddress", StringComparison.OrdinalIgnoreCase)
-        || tweak.ApplyScript.Contains("netsh", StringComparison.OrdinalIgnoreCase)
-        || tweak.ApplyScript.Contains("Services\\Tcpip", StringComparison.OrdinalIgnoreCase);
-}
+        return string.Empty;
+    }
 
-private async Task<PowerShellResult> VerifyNetworkHealthAsync()
-{
-    return await _powerShell.ExecuteAsync("""
+    /// <summary>
+    /// Decides whether the post-apply network check runs: either the tweak lives on the Network page or
+    /// its apply script contains one of these fragments.
+    /// </summary>
+    private static bool IsNetworkTouchingTweak(TweakDefinition tweak)
+    {
+        return tweak.Page.Equals("Network", StringComparison.OrdinalIgnoreCase)
+            || tweak.ApplyScript.Contains("Get-NetAdapter", StringComparison.OrdinalIgnoreCase)
+            || tweak.ApplyScript.Contains("Set-DnsClientServerAddress", StringComparison.OrdinalIgnoreCase)
+            || tweak.ApplyScript.Contains("netsh", StringComparison.OrdinalIgnoreCase)
+            || tweak.ApplyScript.Contains("Services\\Tcpip", StringComparison.OrdinalIgnoreCase);
+    }
+
+    private async Task<PowerShellResult> VerifyNetworkHealthAsync()
+    {
+        return await _powerShell.ExecuteAsync("""
 $ErrorActionPreference = 'Stop'
 $adapters = @(Get-NetAdapter -ErrorAction SilentlyContinue | Where-Object {
   $_.Status -eq 'Up' -and $_.HardwareInterface -eq $true
@@ -177,7 +178,7 @@ if (-not $route) {
 
 "Network safety check passed."
 """);
-}
+    }
 
     /// <summary>
     /// Normalises CRLF to LF before splitting so each line gets the prefix exactly once. Lines are
